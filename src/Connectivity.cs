@@ -99,7 +99,7 @@ public class Connectivity : MonoBehaviour
                     }
                     
                     // Update maximum value
-                    else if (connectivityParameters.Matrix[i, j] > connectivityParameters.Maximum)
+                    if (connectivityParameters.Matrix[i, j] > connectivityParameters.Maximum)
                     {
                         connectivityParameters.Maximum = connectivityParameters.Matrix[i, j];
                     }

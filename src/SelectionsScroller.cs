@@ -32,7 +32,11 @@ public class SelectionsScroller : MonoBehaviour
         _textTransform = _text.rectTransform;
 
         _text.color = Color.clear;
+    }
 
+    private void Start()
+    {
+        // In Start, since the header reads InteractionManager's selections, made in its Awake.
         SetHeader();
     }
 
