@@ -134,7 +134,8 @@ public class ConnectomeScene
             segment.AddComponent<Segment>();
             var segmentBody = segment.AddComponent<Rigidbody>();
             segmentBody.isKinematic = true;
-            segmentBody.drag = 2;
+            segmentBody.mass = 0.1f;
+            segmentBody.drag = 6;
             segmentBody.angularDrag = 10;
             segment.AddComponent<Renderer>().sharedMaterial = material;
             segment.AddComponent<SphereCollider>();
