@@ -9,7 +9,6 @@ using UnityEngine.UI;
 public class ConnectomeScene
 {
     public Segmentation Segmentation;
-    public Connectivity Connectivity;
     public HandController Controller;
     /// <summary>The hand prefabs' scripts, by HandSide.</summary>
     public OneHandedInteraction[] Hands;
@@ -34,11 +33,11 @@ public class ConnectomeScene
         manager.AddComponent<ConnectomeManager>();
         scene.Segmentation = manager.AddComponent<Segmentation>();
         scene.Segmentation.atlas = atlas;
-        scene.Connectivity = manager.AddComponent<Connectivity>();
-        scene.Connectivity.connectivityFile = new TextAsset(connectivity);
-        scene.Connectivity.referenceConnectivityFile = new TextAsset(reference);
+        var network = manager.AddComponent<Connectivity>();
+        network.connectivityFile = new TextAsset(connectivity);
+        network.referenceConnectivityFile = new TextAsset(reference);
         var graph = Engine.Prefab("Graph");
-        scene.Connectivity.connectivityGraph = graph.AddComponent<Graph>();
+        network.connectivityGraph = graph.AddComponent<Graph>();
         graph.AddComponent<ParticleSystem>().startLifetime = 1f;
         manager.SetActive(true);
 

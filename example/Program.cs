@@ -16,7 +16,8 @@ public static class Program
         ConnectomeScene.Build(atlas, File.ReadAllText(connectivity), File.ReadAllText(reference), File.ReadAllText(Path.Combine(data, "intro.txt")));
 
         while (!ApplicationManager.IsDoneDisplayingIntro) Engine.Frame();
-        for (var t = 0f; t <= ConnectomeManager.Atlas.Size * Connectivity.networkStartDelay; t += Time.deltaTime) Engine.Frame();
+        var fadeIn = ConnectomeManager.Atlas.Size * Connectivity.networkStartDelay / Time.deltaTime + 2;
+        for (var i = 0; i < fadeIn; i++) Engine.Frame();
 
         Console.WriteLine(ConnectomeManager.Brain.name);
         foreach (var segment in ConnectomeManager.Segments) Console.WriteLine("  " + segment.name);

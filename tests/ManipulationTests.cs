@@ -53,7 +53,7 @@ public class ManipulationTests
         // Moving right, crossed with down: a turn about -z.
         var turn = target.transform.rotation * Quaternion.Inverse(start);
         var axis = new Vector3(turn.x, turn.y, turn.z) * (turn.w < 0 ? -1 : 1);
-        Assert.True(Vector3.Dot(axis.normalized, -Vector3.forward) > 0.99f, axis.ToString());
+        Assert.True(Vector3.Dot(axis.normalized, -Vector3.forward) > 0.99f);
     }
 
     [Fact]

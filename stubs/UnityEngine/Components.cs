@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, VelocityChange }
 
     /// <summary>Moved by each physics step unless kinematic; drag and angular drag damp it.</summary>
     public class Rigidbody : Component
@@ -39,25 +39,21 @@ namespace UnityEngine
 
     public struct JointSpring
     {
-        public float spring, damper, targetPosition;
+        public float targetPosition;
     }
 
     /// <summary>Joints keep their values; they do not pull.</summary>
-    public class Joint : Component
+    public class SpringJoint : Component
     {
         public Vector3 connectedAnchor;
     }
 
-    public class SpringJoint : Joint { }
-
-    public class HingeJoint : Joint
+    public class HingeJoint : Component
     {
         public JointSpring spring;
     }
 
-    public class Collider : Component { }
-
-    public class SphereCollider : Collider
+    public class SphereCollider : Component
     {
         public float radius = 0.5f;
     }
@@ -76,8 +72,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -101,7 +95,7 @@ namespace UnityEngine
                 if (distance < 0) distance = -b + (float)Math.Sqrt(discriminant);
                 if (distance < 0 || distance > hitInfo.distance) continue;
                 hit = true;
-                hitInfo = new RaycastHit { transform = sphere.transform, collider = sphere, distance = distance, point = ray.origin + ray.direction * distance };
+                hitInfo = new RaycastHit { transform = sphere.transform, distance = distance };
             }
             return hit;
         }
@@ -184,7 +178,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 }

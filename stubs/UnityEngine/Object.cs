@@ -155,16 +155,14 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     /// <summary>A running coroutine: it resumes in a later frame, once its wait is over.</summary>
-    public class Coroutine : YieldInstruction
+    public class Coroutine
     {
         internal IEnumerator routine;
         internal int frame;
