@@ -12,8 +12,8 @@ using Xunit;
 /// world space.</summary>
 public static class Play
 {
-    public static float[,] Connectivity => Matrix("connectivity.txt");
-    public static float[,] Reference => Matrix("reference.txt");
+    public static readonly float[,] Connectivity = Matrix("connectivity.txt");
+    public static readonly float[,] Reference = Matrix("reference.txt");
 
     /// <summary>The scene with a short intro and quick finger counts, started.</summary>
     public static ConnectomeScene Scene(float introDuration = 0.06f)

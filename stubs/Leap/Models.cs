@@ -66,10 +66,11 @@ namespace Leap
         }
 
         public Vector3 GetPalmPosition() => ToWorld(_hand.PalmPosition);
-        public Vector3 GetPalmNormal() => controller.transform.TransformDirection(_hand.PalmNormal.ToUnity());
-        public Vector3 GetPalmDirection() => controller.transform.TransformDirection(_hand.Direction.ToUnity());
+        public Vector3 GetPalmNormal() => ToWorldDirection(_hand.PalmNormal);
+        public Vector3 GetPalmDirection() => ToWorldDirection(_hand.Direction);
 
         internal Vector3 ToWorld(Vector position) => controller.transform.TransformPoint(position.ToUnityScaled());
+        internal Vector3 ToWorldDirection(Vector direction) => controller.transform.TransformDirection(direction.ToUnity());
     }
 
     public class FingerModel : MonoBehaviour
@@ -84,6 +85,6 @@ namespace Leap
 
         public Vector3 GetTipPosition() => hand.ToWorld(Finger.TipPosition);
         public Vector3 GetBoneCenter(int bone) => hand.ToWorld(Finger.Bones[bone].Center);
-        public Vector3 GetBoneDirection(int bone) => hand.controller.transform.TransformDirection(Finger.Bones[bone].Direction.ToUnity());
+        public Vector3 GetBoneDirection(int bone) => hand.ToWorldDirection(Finger.Bones[bone].Direction);
     }
 }
