@@ -204,9 +204,9 @@ public class OneHandedInteraction : MonoBehaviour
     // command 1
     private void SelectByPointing()
     {
-        // With one finger extended it must be the index finger; any other single finger is
-        // ignored.
-        if (!_extendedFingers[0].Type.Equals(Finger.FingerType.TYPE_INDEX)) return;
+        // With one finger extended it must be the index finger; any other single finger, or none
+        // while the count settles, is ignored.
+        if (_extendedFingers.Count == 0 || !_extendedFingers[0].Type.Equals(Finger.FingerType.TYPE_INDEX)) return;
         
         var origin = _handModel.fingers[(int) Finger.FingerType.TYPE_INDEX].GetTipPosition();
         var direction = _handModel.fingers[(int) Finger.FingerType.TYPE_INDEX].GetBoneDirection((int) Bone.BoneType.TYPE_DISTAL);
@@ -226,11 +226,11 @@ public class OneHandedInteraction : MonoBehaviour
     {
         Vector3 velocity = Vector3.zero;
 
-        for (int i = 0; i < _nExtendedFingers; i++)
+        for (int i = 0; i < _extendedFingers.Count; i++)
         {
-            // Mean tip velocity of the extended fingers: the division by the count inside the loop
-            // sums to the average.
-            velocity += _extendedFingers[i].TipVelocity.ToUnityScaled() / _nExtendedFingers;
+            // Mean tip velocity of the fingers extended now, which may differ from the debounced
+            // count: the division by the count inside the loop sums to the average.
+            velocity += _extendedFingers[i].TipVelocity.ToUnityScaled() / _extendedFingers.Count;
         }
 
         // On a head-mounted rig the velocity is rotated from the controller's frame into world
@@ -250,9 +250,9 @@ public class OneHandedInteraction : MonoBehaviour
     {
         Vector3 velocity = Vector3.zero;
 
-        for (int i = 0; i < _nExtendedFingers; i++)
+        for (int i = 0; i < _extendedFingers.Count; i++)
         {
-            velocity += _extendedFingers[i].TipVelocity.ToUnityScaled()/_nExtendedFingers;
+            velocity += _extendedFingers[i].TipVelocity.ToUnityScaled()/_extendedFingers.Count;
         }
 
         if (InteractionManager.IsHeadMounted) velocity = InteractionManager.leapMotionController.transform.rotation * velocity;

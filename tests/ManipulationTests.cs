@@ -36,6 +36,12 @@ public class ManipulationTests
             var toward = target.Graphs[i].Orientation.normalized;
             Assert.True(Vector3.Dot(target.Graphs[i].transform.forward, toward) > Vector3.Dot(forwards[i], toward));
         }
+
+        // Down to the index alone: until the count settles it still translates, by that finger.
+        var height = target.Position.y;
+        Play.Show(Play.Hand(HandSide.Right, SelectionTests.Away, -Vector3.forward, SelectionTests.Index, velocity: Vector3.up * 0.05f));
+        Play.Frames(5);
+        Assert.True(target.Position.y > height + 0.001f);
     }
 
     [Fact]

@@ -59,6 +59,18 @@ public class SelectionTests
 
         var pointer = InteractionManager.HandModels[1].fingers[1].bones[3].GetComponentInChildren<Light>();
         Assert.True(pointer.intensity > 0);
+
+        // A fist straight from pointing: while the count settles, pointing finds no finger and
+        // logs no error.
+        var (log, console) = (new System.IO.StringWriter(), System.Console.Error);
+        System.Console.SetError(log);
+        try
+        {
+            Play.Show(Play.Hand(HandSide.Right, Away, -Vector3.forward, new int[0]));
+            Play.Until(() => !target.IsSelected);
+        }
+        finally { System.Console.SetError(console); }
+        Assert.Equal("", log.ToString());
     }
 
     [Fact]
