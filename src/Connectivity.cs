@@ -1,5 +1,6 @@
 using UnityEngine;
 using BrainConnectivityLeap;
+using System.Globalization;
 
 /// <summary>
 /// A Unity Monobehavior that defines the behavior of the brain connectivity
@@ -76,8 +77,8 @@ public class Connectivity : MonoBehaviour
         var totalStrength = 0f;
         
         // Expects at least Atlas.Size rows of space-separated numbers; an extra space yields an
-        // empty token that float.Parse rejects, and parsing follows the current culture's number
-        // format.
+        // empty token that float.Parse rejects. Numbers are read with a decimal point whatever the
+        // culture.
         var rows = file.text.Split('\n');
         for (var i = 0; i < ConnectomeManager.Atlas.Size; i++)
         {
@@ -86,8 +87,8 @@ public class Connectivity : MonoBehaviour
             // symmetric and values below the diagonal in the file are ignored.
             for (var j = i; j < ConnectomeManager.Atlas.Size; j++)
             {
-                connectivityParameters.Matrix[i, j] = float.Parse(tempConnections[j]);
-                connectivityParameters.Matrix[j, i] = float.Parse(tempConnections[j]);
+                connectivityParameters.Matrix[i, j] = float.Parse(tempConnections[j], CultureInfo.InvariantCulture);
+                connectivityParameters.Matrix[j, i] = float.Parse(tempConnections[j], CultureInfo.InvariantCulture);
                 
                 // only count for the ones that have values over the threshold
                 if (connectivityParameters.Matrix[i, j] > connectionThreshold)

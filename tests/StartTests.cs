@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using BrainConnectivityLeap;
 using UnityEngine;
@@ -65,6 +66,17 @@ public class StartTests
             var green = graph.Connection < graph.ReferenceConnection ? 1 - shift : 1;
             Assert.True(new Color(shift, green, 1 - shift) == graph.Particles.startColor, graph.name);
         }
+
+        // A locale with a decimal comma reads the same dot-formatted files.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play.Scene();
+            var read = ConnectomeManager.ConnectivityParameters;
+            Assert.Equal((parameters.Minimum, parameters.Maximum, parameters.Average, parameters.NConnections), (read.Minimum, read.Maximum, read.Average, read.NConnections));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
