@@ -168,7 +168,7 @@ public class Segment : MonoBehaviour
     {
         _referenceEmissionColor = _segmentRenderer.material.GetColor("_EmissionColor");
         _referencePosition = _segmentTransform.localPosition;
-        _referenceRotation = _segmentTransform.rotation;
+        _referenceRotation = _segmentTransform.localRotation;
         _referenceScale = _segmentTransform.localScale;
     }
 
