@@ -45,15 +45,15 @@ public class SliderDataBinder : DataBinderSlider
         switch (target)
         {
             case Target.MRIReconstructedBrain:
-                // Inverse of the remap above; it reads only the first segment or graph as the
-                // value for all of them.
+                // Inverse of the remap above; the graph targets were only clamped, so their value
+                // is the slider's. Each reads only the first segment or graph as the value for all.
                 return (ConnectomeManager.Segments[0].Opacity - minValue)/(maxValue - minValue);
             case Target.ConnectivityNetwork:
-                return (ConnectomeManager.Graphs[0].Opacity - minValue) / (maxValue - minValue); 
+                return ConnectomeManager.Graphs[0].Opacity;
             case Target.ReferentialColorCode:
-                return (ConnectomeManager.Graphs[0].ColorCodeRatio - minValue) / (maxValue - minValue);
+                return ConnectomeManager.Graphs[0].ColorCodeRatio;
             case Target.DirectionalColorCode:
-                return (ConnectomeManager.Graphs[0].ColorCodeIntensity - minValue) / (maxValue - minValue);
+                return ConnectomeManager.Graphs[0].ColorCodeIntensity;
         }
 
         return 0;
