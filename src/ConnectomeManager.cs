@@ -161,8 +161,8 @@ public class ConnectomeManager : Singleton<ConnectomeManager>
         {
             // Each hand's signature colour is weighted by its share of the selections, e.g. 3 left
             // and 1 right give 0.75 and 0.25.
-            var leftColor = InteractionManager.SignatureColors[0] * InteractionManager.CurrentSelections[0].Count / totalSelectionsCount;
-            var rightColor = InteractionManager.SignatureColors[1] * InteractionManager.CurrentSelections[1].Count / totalSelectionsCount;
+            var leftColor = InteractionManager.SignatureColors[(int)HandSide.Left] * InteractionManager.CurrentSelections[(int)HandSide.Left].Count / totalSelectionsCount;
+            var rightColor = InteractionManager.SignatureColors[(int)HandSide.Right] * InteractionManager.CurrentSelections[(int)HandSide.Right].Count / totalSelectionsCount;
 
             ConnectomeLight.color = Color.Lerp(ConnectomeLight.color, (colorSum + leftColor + rightColor) / 2f, Time.deltaTime);
         }

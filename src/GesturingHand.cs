@@ -108,7 +108,7 @@ public class GesturingHand : MonoBehaviour
         HasTriggered = false;
 
         //Only do gestures when the index finger is pointing.
-        if (!_leapHand.Fingers[1].IsExtended)
+        if (!_leapHand.Fingers[(int)Finger.FingerType.TYPE_INDEX].IsExtended)
         {
             IsTriggering = false;
             _timers[(int)Gestures.Triggering].Reset();
@@ -116,9 +116,9 @@ public class GesturingHand : MonoBehaviour
         }
 
         var thumbPosition = _handModel.fingers[(int)Finger.FingerType.TYPE_THUMB].GetTipPosition();
-        // Uses the centre of index bone 1 instead of the tip, so the thumb is pressed against the
+        // Uses the centre of the index proximal bone instead of the tip, so the thumb is pressed against the
         // side of the index finger.
-        var indexCenterPosition = _handModel.fingers[(int)Finger.FingerType.TYPE_INDEX].GetBoneCenter(1);
+        var indexCenterPosition = _handModel.fingers[(int)Finger.FingerType.TYPE_INDEX].GetBoneCenter((int)Bone.BoneType.TYPE_PROXIMAL);
 
         var distance = (indexCenterPosition - thumbPosition).magnitude;
 
@@ -154,7 +154,7 @@ public class GesturingHand : MonoBehaviour
         HasPinched = false;
 
         //Only do pinches when the middle finger and the ring finger are pointing.
-        if (!_leapHand.Fingers[2].IsExtended || !_leapHand.Fingers[3].IsExtended)
+        if (!_leapHand.Fingers[(int)Finger.FingerType.TYPE_MIDDLE].IsExtended || !_leapHand.Fingers[(int)Finger.FingerType.TYPE_RING].IsExtended)
         {
             IsPinching = false;
             _timers[(int)Gestures.Pinching].Reset();

@@ -42,7 +42,7 @@ public class InteractionManager : Singleton<InteractionManager>
         get
         {
             // Checks only the HandModels slots; LeapHands or GesturingHands may still be null.
-            return HandModels[0] != null && HandModels[1] != null;
+            return HandModels[(int)HandSide.Left] != null && HandModels[(int)HandSide.Right] != null;
         }
     }
 
