@@ -164,7 +164,7 @@ public class OneHandedInteraction : MonoBehaviour
         if (!ApplicationManager.IsDoneDisplayingIntro || !InteractionManager.GesturingHands[(int)handSide].HasTriggered) return;
 
         var spring = WidgetsManager.Hinge.spring;
-        spring.targetPosition += (int)handSide == (int) HandSide.Left ? -90 : 90;
+        spring.targetPosition += handSide == HandSide.Left ? -90 : 90;
         WidgetsManager.Hinge.spring = spring;
     }
 

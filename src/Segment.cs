@@ -126,7 +126,7 @@ public class Segment : MonoBehaviour
     private void Start() 
     {
         // Count covers only graphs added before this Start runs.
-        base.name = Label + " (" + Graphs.Count + " connections)";
+        name = Label + " (" + Graphs.Count + " connections)";
         AdjustOpacity(0.425f);
     }
 	
@@ -267,7 +267,7 @@ public class Segment : MonoBehaviour
             {
                 // Target is reference × 1.25 divided by the brain's scale factor, e.g. 0.625 of
                 // reference at factor 2.
-                Rescale(highlightScaleFactor * 1f / InteractionManager.ScaleFactor);
+                Rescale(highlightScaleFactor / InteractionManager.ScaleFactor);
             }
         }
     }
