@@ -82,13 +82,13 @@ public class Connectivity : MonoBehaviour
         var rows = file.text.Split('\n');
         for (var i = 0; i < ConnectomeManager.Atlas.Size; i++)
         {
-            var tempConnections = rows[i].Split(' ');
+            var rowConnections = rows[i].Split(' ');
             // Only the upper triangle, diagonal included, is read and mirrored, so the matrix is
             // symmetric and values below the diagonal in the file are ignored.
             for (var j = i; j < ConnectomeManager.Atlas.Size; j++)
             {
-                connectivityParameters.Matrix[i, j] = float.Parse(tempConnections[j], CultureInfo.InvariantCulture);
-                connectivityParameters.Matrix[j, i] = float.Parse(tempConnections[j], CultureInfo.InvariantCulture);
+                connectivityParameters.Matrix[i, j] = float.Parse(rowConnections[j], CultureInfo.InvariantCulture);
+                connectivityParameters.Matrix[j, i] = float.Parse(rowConnections[j], CultureInfo.InvariantCulture);
                 
                 // only count for the ones that have values over the threshold
                 if (connectivityParameters.Matrix[i, j] > connectionThreshold)

@@ -88,7 +88,8 @@ public class TwoHandedInteraction : MonoBehaviour
                     _scalerParticles[i].Stop();
                 }
 
-                //These represent scale when both fingertip reference distance. It will be to used to update the brain's scale factor relative to its current scale factor.
+                // The brain's scale factor as scale mode ends; the next rescale multiplies the tip distance
+                // ratio by it, so the brain scales relative to its current size.
                 _previousScaleFactor = InteractionManager.ScaleFactor;
             }
         }
